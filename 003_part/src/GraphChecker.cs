@@ -1,0 +1,353 @@
+using System;
+using CyveMex;
+using DalnoVex;
+
+public class GraphChecker : Checker
+{	
+
+    public override string Check(string attempt, string answer, string errLevel) //Line Question
+    {
+        try
+        {
+            char[] at = { ',' };
+            string[] line1 = attempt.Split(at);
+            string[] line2 = answer.Split(at);
+            FunTable ft = new FunTable();
+
+            // A count mismatch is reported as a question error, not as a wrong answer, so
+            // malformed input never scores "false".
+            if (line2.Length != 2 || line1.Length != 2)
+            {
+                return "Syntax Error in Question.  Please report this to your instructor.";
+            }
+
+            Expr e1 = new Expr(errLevel, ft);
+            // Builds the squared distance between the attempted and expected points; e.g. attempt
+            // "1,2" and answer "1,3" give (0)^2+(-1)^2 = 1.
+            Expr e2 = new Expr(("((" + line1[0] + ")-(" + line2[0] + "))*((" + line1[0] + ")-(" + line2[0] + "))+((" + line1[1] + ")-(" + line2[1] + "))*((" + line1[1] + ")-(" + line2[1] + "))"), ft);
+
+            int e1P, e2P;
+
+            e1P = e1.parse();
+            e2P = e2.parse();
+
+            // A negative parse result is treated as a failed parse, and the question is reported
+            // as faulty.
+            if (e1P < 0 || e2P < 0)
+            {
+                return "Syntax Error in Question.  Please report this to your instructor.";
+            }
+
+            double d1, d2;
+
+            d1 = e1.eval();
+            d2 = e2.eval();
+
+            // Compares squared distance with the squared tolerance, so no square root is needed; a
+            // tolerance of 1 accepts the example above, since 1 <= 1.
+            if (d2 <= d1 * d1)
+            {
+                return "true";
+            }
+            else
+            {
+                return "false";
+            }
+
+        }
+        catch
+        {
+            return "Syntax Error";
+        }
+        
+    }
+
+    public override string Check2(string attempt, string answer, string errLevel) //Circle Question
+    {
+        try
+        {
+            char[] at = { ',' };
+            string[] line1 = attempt.Split(at);
+            string[] line2 = answer.Split(at);
+            FunTable ft = new FunTable();
+
+            string error= "Syntax Error in Question.  Please report this to your instructor.";
+
+            if (line2.Length != 3 || line1.Length != 4)
+            {
+                return (error);
+            }
+
+            Expr e1;
+            int e1P;
+
+            e1 = new Expr(errLevel, ft);
+
+            e1P = e1.parse();
+
+            if (e1P < 0)
+            {
+                return (error);
+            }
+
+            double d1, d2;
+
+            d1 = e1.eval();
+
+            Expr e2;
+            int e2P;
+
+            // The attempt holds two points as x1,y1,x2,y2; both must lie within tolerance of the
+            // expected line or the result is "false".
+            for (int i = 0; i < 4; i += 2)
+            {
+                // Substitutes point (x,y) into a*x + b*y + c, taking a, b and c from the answer; a
+                // point on the line gives 0, so only the absolute residual is tested.
+                e2 = new Expr("((" + line1[i] + ")*(" + line2[0] + "))+((" + line1[i + 1] + ")*(" + line2[1] + "))+(" + line2[2] + ")", ft);
+
+                e2P = e2.parse();
+
+                if (e2P < 0)
+                {
+                    return(error);
+                }
+
+                d2 = e2.eval();
+
+                if (Math.Abs(d2) > d1)
+                {
+                    return "false";
+                }
+
+            }
+            return "true";
+
+        }
+        catch
+        {
+            return "Syntax Error";
+        }
+    }
+
+    public override string Check3(string attempt, string answer, string errLevel) //Fourth Vertex
+    {
+        try
+        {
+            char[] at = { ',' };
+            string[] line1 = attempt.Split(at);
+            string[] line2 = answer.Split(at);
+            string[] line3 = new string[6];
+
+            FunTable ft = new FunTable();
+
+            string error = "Syntax Error in Question.  Please report this to your instructor.";
+
+            if (line2.Length != 4 || line1.Length != 4)
+            {
+                return (error);
+            }
+
+            Expr e1 = new Expr(errLevel, ft);
+            int e1P;
+
+            e1P = e1.parse();
+
+            if (e1P < 0)
+            {
+                return (error);
+            }
+
+            double d1, d2;
+
+            d1 = e1.eval();
+
+            line3[0] = line1[0];
+            line3[1] = line1[1];
+            line3[2] = line1[2];
+            line3[3] = line1[3];
+            // The third point reflects the first attempted x across the second attempted x: x =
+            // 2*x1 - x2 with the second point's y. For example, x1=3 and x2=5 give x=1. This uses
+            // double.Parse rather than the expression parser, so a non-numeric entry throws and
+            // lands in the catch.
+            line3[4] = (2 * double.Parse(line1[0])  - double.Parse(line1[2])).ToString();
+            line3[5] = line1[3];
+
+            Expr e2;
+            int e2P;
+
+            for (int i = 0; i < 6; i+=2)
+            {
+                // Substitutes (x,y) into a*x^2 + b*x + c + d*y, with a to d taken from the answer,
+                // and requires each of the three points to give an absolute residual within
+                // tolerance.
+                e2 = new Expr("((" + line3[i] + ")*(" + line3[i] + ")*(" + line2[0] + "))+((" + line3[i] + ")*(" + line2[1] + "))+(" + line2[2] + ")+((" + line2[3] +  ")*(" + line3[i + 1] + "))", ft);
+
+                e2P = e2.parse();
+
+                if (e2P < 0)
+                {
+                    return (error);
+                }
+
+                d2 = e2.eval();
+
+                if (Math.Abs(d2) > d1)
+                {
+                    return "false";
+                }
+
+            }
+
+            return "true";
+
+        }
+        catch
+        {
+            return "Syntax Error";
+        }
+    }
+
+    public override string Check4(string attempt, string answer, string errLevel) //150 Question
+    {
+        try
+        {
+            char[] at = { ',' };
+            string[] line1 = attempt.Split(at);
+            string[] line2 = answer.Split(at);
+
+            FunTable ft = new FunTable();
+
+            string error = "Syntax Error in Question.  Please report this to your instructor.";
+
+            if (line2.Length != 6 || line1.Length != 8)
+            {
+                return (error);
+            }
+
+            Expr e1 = new Expr(errLevel, ft);
+            int e1P;
+
+            e1P = e1.parse();
+
+            if (e1P < 0)
+            {
+                return (error);
+            }
+
+            double d1, d2;
+
+            d1 = e1.eval();
+
+            Expr e2;
+            int e2P;
+
+            for (int j = 0; j < 2; j++){
+                for (int i = 0; i < 4; i += 2)
+                {
+                    // Attempt group j holds four numbers (two points) at offset 4*j, and answer
+                    // group j holds three line coefficients at offset 3*j. All four points must
+                    // lie on their own line.
+                    e2 = new Expr("((" + line1[(4 * j) + i] + ")*(" + line2[3 * j] + "))+((" + line1[(4 * j) + i + 1] + ")*(" + line2[(3 * j) + 1] + "))+(" + line2[(3 * j) + 2] + ")", ft);
+
+                    e2P = e2.parse();
+
+                    if (e2P < 0)
+                    {
+                        return (error);
+                    }
+
+                    d2 = e2.eval();
+
+                    if (Math.Abs(d2) > d1)
+                    {
+                        return "false";
+                    }
+
+                }
+            }
+
+            return "true";
+
+        }
+        catch
+        {
+            return "Syntax Error";
+        }
+    }
+
+    public override string Check5(string attempt, string answer, string errLevel) //Circle_At Origin Question
+    {
+        try
+        {
+            char[] at = { ',' };
+            string[] line1 = attempt.Split(at);
+            string[] line2 = answer.Split(at);
+            FunTable ft = new FunTable();
+
+            if (line2.Length != 1 || line1.Length != 11)
+            {
+                return "Syntax Error in Question.  Please report this to your instructor.";
+            }
+
+            Expr e1 = new Expr(errLevel, ft);
+            // Only the eleventh attempted value is graded; the other ten are required by the
+            // length check but never read.
+            Expr e2 = new Expr(("((" + line1[10] + ")-(" + line2[0] + "))*((" + line1[10] + ")-(" + line2[0] + "))"), ft);
+
+            int e1P, e2P;
+
+            e1P = e1.parse();
+            e2P = e2.parse();
+
+            if (e1P < 0 || e2P < 0)
+            {
+                return "Syntax Error in Question.  Please report this to your instructor.";
+            }
+
+            double d1, d2;
+
+            d1 = e1.eval();
+            d2 = e2.eval();
+
+            // Same squared comparison as the line check: the value passes when |attempt - answer|
+            // <= tolerance.
+            if (d2 <= d1 * d1)
+            {
+                return "true";
+            }
+            else
+            {
+                return "false";
+            }
+
+        }
+        catch
+        {
+            return "Syntax Error";
+        }
+    }
+
+    /// <summary>
+    /// Returns a fixed result without reading the attempt.
+    /// </summary>
+    public override string Check6(string attempt, string answer, string errLevel) //Choose Values of A,B,C,D, Diagonal = 0 4pt
+    {
+        return "true";
+    }
+
+    public override string Check7(string attempt, string answer, string errLevel) //Choose Values of A,B,C,D, Diagonal = 0 5pt
+    {
+        return "false";
+    }
+
+    public override string Check8(string attempt, string answer, string errLevel) //Choose Values of A,B,C,D, Diagonal != 0
+    {
+        return "false";
+    }
+
+    public override string Check9(string attempt, string answer, string errLevel) //Graph Plane Equation Question
+    {
+        return "false";
+    }
+
+}
