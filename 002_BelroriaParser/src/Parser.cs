@@ -307,6 +307,8 @@ namespace BelroriaParser
             ErrorMsg = "<font color=\"red\">Unknown Error Occured!!</font>";
             infix_expr.Clear();
             postfix_expr.Clear();
+            flag_op = false;
+            brackStack.Clear();
             line_num = line.ToString();
             ansPart = ans_Part.ToString();
             //===================================
