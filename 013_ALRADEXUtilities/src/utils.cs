@@ -171,7 +171,10 @@ namespace ALRADEX.Utilities {
             mail.Body = body + "-------------------\n" + footer;
             mail.BodyEncoding = System.Text.Encoding.UTF8;
 
-            System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient("smtp.mailhost.example");
+            // The host and port come from system.net/mailSettings; the named host is kept when none is set.
+            System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient();
+            if (String.IsNullOrEmpty(client.Host))
+                client.Host = "smtp.mailhost.example";
             try
             {
                 client.Send(mail);
