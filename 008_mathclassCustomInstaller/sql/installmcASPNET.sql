@@ -1,0 +1,2 @@
+-- Runs inside the new mcASPNETDB. The database's tables are not part of this project, so this
+-- script creates no schema of its own.
