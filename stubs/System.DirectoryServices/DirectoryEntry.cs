@@ -27,7 +27,7 @@ namespace System.DirectoryServices
                 folder = Find(folder, segment);
         }
 
-        private DirectoryEntry(string folder, string schemaClassName)
+        internal DirectoryEntry(string folder, string schemaClassName)
         {
             this.folder = folder;
             this.schemaClassName = schemaClassName;
@@ -118,11 +118,6 @@ namespace System.DirectoryServices
             }
             throw new NotSupportedException(methodName);
         }
-
-        internal static DirectoryEntry Create(string folder, string schemaClassName)
-        {
-            return new DirectoryEntry(folder, schemaClassName);
-        }
     }
 
     public class DirectoryEntries : IEnumerable
@@ -139,13 +134,13 @@ namespace System.DirectoryServices
         /// </summary>
         public DirectoryEntry Add(string name, string schemaClassName)
         {
-            return DirectoryEntry.Create(Path.Combine(folder, name), schemaClassName);
+            return new DirectoryEntry(Path.Combine(folder, name), schemaClassName);
         }
 
         public IEnumerator GetEnumerator()
         {
             string[] folders = Directory.Exists(folder) ? Directory.GetDirectories(folder) : new string[0];
-            return folders.Select(d => DirectoryEntry.Create(d, null)).GetEnumerator();
+            return folders.Select(d => new DirectoryEntry(d, null)).GetEnumerator();
         }
     }
 

@@ -6,9 +6,12 @@ using Xunit;
 
 public class AppTests
 {
-	static string Run(params string[] args)
+	/// <summary>
+	/// Runs the Main of the program type named like its assembly and returns what it printed.
+	/// </summary>
+	public static string RunMain(string program, params string[] args)
 	{
-		Type app = Assembly.Load("App").GetType("App");
+		Type app = Assembly.Load(program).GetType(program);
 		StringWriter output = new StringWriter();
 		TextWriter saved = Console.Out;
 		Console.SetOut(output);
@@ -26,7 +29,7 @@ public class AppTests
 	[Fact]
 	public void PrintsAsManyHexDigitsAsAsked()
 	{
-		Assert.Matches(new Regex("^[0-9A-F]{32}$"), Run("32"));
-		Assert.Matches(new Regex("^[0-9A-F]{128}$"), Run());
+		Assert.Matches(new Regex("^[0-9A-F]{32}$"), RunMain("App", "32"));
+		Assert.Matches(new Regex("^[0-9A-F]{128}$"), RunMain("App"));
 	}
 }

@@ -2,8 +2,6 @@ extern alias g003;
 extern alias g005;
 extern alias g010;
 using System;
-using System.IO;
-using System.Reflection;
 using CyveMex;
 using Xunit;
 
@@ -119,19 +117,6 @@ public class CheckerTests
 	public void HostLoadsPluginAndPrintsCheckResult()
 	{
 		string plugin = typeof(SampleChecker).Assembly.Location;
-		StringWriter output = new StringWriter();
-		TextWriter saved = Console.Out;
-		Console.SetOut(output);
-		try
-		{
-			Type host = Assembly.Load("CheckerHost").GetType("CheckerHost");
-			host.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)
-				.Invoke(null, new object[] { new[] { plugin, "2", "1", "1,3", "0.1" } });
-		}
-		finally
-		{
-			Console.SetOut(saved);
-		}
-		Assert.Equal("true", output.ToString().Trim());
+		Assert.Equal("true", AppTests.RunMain("CheckerHost", plugin, "2", "1", "1,3", "0.1"));
 	}
 }
