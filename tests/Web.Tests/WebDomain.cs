@@ -3,7 +3,7 @@ using System.IO;
 
 /// <summary>
 /// Makes Mono read this domain's config through System.Web from Web.config in the output folder;
-/// it must run before System.Web is first used (see ../shared/NOTES.md).
+/// it must run before System.Web is first used, or Mono's config reading throws NullReferenceException in this and later tests.
 /// </summary>
 static class WebDomain
 {
