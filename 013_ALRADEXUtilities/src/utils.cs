@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.Data;
 using System.Configuration;
+using System.Web;
 using System.Web.Security;
 
 namespace ALRADEX.Utilities {
@@ -39,9 +40,8 @@ namespace ALRADEX.Utilities {
 				return vardefault;
 
 			tempVar = null;
-			// The converter is chosen from the runtime type of vardefault, so a null default gives
-			// an empty converter and falls back to vardefault.
-			tc = TypeDescriptor.GetConverter(vardefault);
+			// The converter is chosen from T, so a null default still converts the value.
+			tc = TypeDescriptor.GetConverter(typeof(T));
 			// type converter to convert to and from
 			strType = Type.GetType("System.String", false, true);
 
@@ -58,8 +58,6 @@ namespace ALRADEX.Utilities {
 				tempVar = vardefault;
 			}
 
-			// The cast throws if vardefault's runtime type differs from T and the converted value
-			// is not a T.
 			return (T)tempVar;
 		}
 
@@ -73,7 +71,7 @@ namespace ALRADEX.Utilities {
 
 			temp = null;
 
-			tc = TypeDescriptor.GetConverter(vardefault);
+			tc = TypeDescriptor.GetConverter(typeof(T));
 			// type converter to convert to and from
 			strType = Type.GetType("System.String", false, true);
 
@@ -104,7 +102,7 @@ namespace ALRADEX.Utilities {
 
 			temp = null;
 
-			tc = TypeDescriptor.GetConverter(vardefault);
+			tc = TypeDescriptor.GetConverter(typeof(T));
 			// type converter to convert to and from
 			strType = Type.GetType("System.String", false, true);
 
@@ -185,6 +183,11 @@ namespace ALRADEX.Utilities {
                 // means the send succeeded, while bad addresses throw from the constructor or Add.
                 ret = "Sorry, the confirmation mail for this request could not be sent:</br>\n" + ex.ToString() + "<br />\n";
             }
+            finally
+            {
+                mail.Dispose();
+                client.Dispose();
+            }
             return ret;
         }
 	}
@@ -193,7 +196,9 @@ namespace ALRADEX.Utilities {
 		public debugUtils() {}
 
 		public static void loginDebugUser(String user) {
-			FormsAuthentication.SetAuthCookie(user, false);
+			// A user is logged in by name alone only on a site compiled for debugging.
+			if (HttpContext.Current.IsDebuggingEnabled)
+				FormsAuthentication.SetAuthCookie(user, false);
 		}
 	}
 

@@ -21,6 +21,7 @@ public class UtilsTests
 		Assert.Equal(42, utils.convertVar("42", 7));
 		Assert.Equal(7, utils.convertVar("forty", 7));
 		Assert.Equal(7, utils.convertVar<int>(null, 7));
+		Assert.Equal("abc", utils.convertVar<string>("abc", null));
 		Assert.True(utils.getRequestVar("true", false));
 		Assert.Equal(2.5, utils.getRequestVar("x", 2.5));
 		Assert.Equal(3, utils.getRequestVar(null, 3));
@@ -86,5 +87,21 @@ public class UtilsTests
 		debugUtils.loginDebugUser("debugger");
 		HttpCookie cookie = HttpContext.Current.Response.Cookies[FormsAuthentication.FormsCookieName];
 		Assert.Equal("debugger", FormsAuthentication.Decrypt(cookie.Value).Name);
+
+		// On a site not compiled for debugging, a page calling it gets no forms cookie.
+		string root = Path.Combine(Path.GetTempPath(), "login-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(root, "bin"));
+		File.Copy(typeof(debugUtils).Assembly.Location, Path.Combine(root, "bin", "ALRADEXUtilities.dll"));
+		File.WriteAllText(Path.Combine(root, "web.config"), "<configuration><system.web><compilation debug=\"false\" /><authentication mode=\"Forms\" /></system.web></configuration>");
+		File.WriteAllText(Path.Combine(root, "login.aspx"), "<%@ Page Language=\"C#\" %><% ALRADEX.Utilities.debugUtils.loginDebugUser(\"debugger\"); %>"
+			+ "<%= Array.IndexOf(Response.Cookies.AllKeys, System.Web.Security.FormsAuthentication.FormsCookieName) %>");
+		try
+		{
+			Assert.Equal("-1", AspNetHost.Create(root).Render("login.aspx", ""));
+		}
+		finally
+		{
+			Directory.Delete(root, true);
+		}
 	}
 }
