@@ -21,6 +21,11 @@ public class GraphChecker : Checker
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
 
+            // Each attempted value must parse on its own, so it cannot reshape the formula it is put in.
+            foreach (string v in line1)
+                if (new Expr(v, ft).parse() < 0)
+                    return "Syntax Error in Question.  Please report this to your instructor.";
+
             Expr e1 = new Expr(errLevel, ft);
             // Builds the squared distance between the attempted and expected points; e.g. attempt
             // "1,2" and answer "1,3" give (0)^2+(-1)^2 = 1.
@@ -77,6 +82,10 @@ public class GraphChecker : Checker
             {
                 return (error);
             }
+
+            foreach (string v in line1)
+                if (new Expr(v, ft).parse() < 0)
+                    return (error);
 
             Expr e1;
             int e1P;
@@ -146,6 +155,10 @@ public class GraphChecker : Checker
             {
                 return (error);
             }
+
+            foreach (string v in line1)
+                if (new Expr(v, ft).parse() < 0)
+                    return (error);
 
             Expr e1 = new Expr(errLevel, ft);
             int e1P;
@@ -224,6 +237,10 @@ public class GraphChecker : Checker
                 return (error);
             }
 
+            foreach (string v in line1)
+                if (new Expr(v, ft).parse() < 0)
+                    return (error);
+
             Expr e1 = new Expr(errLevel, ft);
             int e1P;
 
@@ -289,9 +306,13 @@ public class GraphChecker : Checker
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
 
+            foreach (string v in line1)
+                if (new Expr(v, ft).parse() < 0)
+                    return "Syntax Error in Question.  Please report this to your instructor.";
+
             Expr e1 = new Expr(errLevel, ft);
             // Only the eleventh attempted value is graded; the other ten are required by the
-            // length check but never read.
+            // length check and must parse, but are not graded.
             Expr e2 = new Expr(("((" + line1[10] + ")-(" + line2[0] + "))*((" + line1[10] + ")-(" + line2[0] + "))"), ft);
 
             int e1P, e2P;

@@ -27,6 +27,10 @@ public class GraphChecker : Checker
             {
                 return "Syntax Error 1 in Question.  Please report this to your instructor." + aA.Length.ToString() + " " + uA.Length.ToString();
             }
+            // Each attempted value must parse on its own, so it cannot reshape the formula it is put in.
+            foreach (string v in uA)
+                if (new Expr(v, funtab).parse() < 0)
+                    return "Syntax Error 2 in Question.  Please report this to your instructor.";
 
             // Squared distance between the user's point and the proper answer
             Expr a = new Expr("((" + uA[0] + ")-(" + aA[0] + "))*((" + uA[0] + ")-(" + aA[0] + "))+((" + uA[1] + ")-(" + aA[1] + "))*((" + uA[1] + ")-(" + aA[1] + "))", funtab);
@@ -81,6 +85,9 @@ public class GraphChecker : Checker
             {
                 return syntaxErr;
             }
+            foreach (string v in uA)
+                if (new Expr(v, funtab).parse() < 0)
+                    return syntaxErr;
 
             // Basic calces on the question (10pt)
             Expr question = new Expr(errLevel, funtab);
@@ -142,6 +149,9 @@ public class GraphChecker : Checker
             {
                 return syntaxErr;
             }
+            foreach (string v in uA)
+                if (new Expr(v, funtab).parse() < 0)
+                    return syntaxErr;
 
             // Basic calces on the question (10pt)
             Expr question = new Expr(errLevel, funtab);

@@ -25,6 +25,10 @@ public class GraphChecker : CyveMex.Checker {
             if (newcatb.Length != 2 || newcata.Length != 2) {
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
+            // Each attempted value must parse on its own, so it cannot reshape the formula it is put in.
+            foreach (string v in newcata)
+                if (new DalnoVex.Expr(v, fTable).parse() < 0)
+                    return "Syntax Error in Question.  Please report this to your instructor.";
             // Each coordinate is wrapped in parentheses so a typed expression such as 1+2 or a
             // leading minus sign is evaluated as a whole before subtracting.
             string expr2 = "((" + newcata[0] + ")-(" + newcatb[0] + "))*((" + newcata[0] + ")-(" + newcatb[0] + "))+((" + newcata[1] + ")-(" + newcatb[1] + "))*((" + newcata[1] + ")-(" + newcatb[1] + "))";
@@ -70,6 +74,9 @@ public class GraphChecker : CyveMex.Checker {
             if (newcatb.Length != 3 || newcata.Length != 4) {
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
+            foreach (string v in newcata)
+                if (new DalnoVex.Expr(v, fTable).parse() < 0)
+                    return "Syntax Error in Question.  Please report this to your instructor.";
             int p1 = e1.parse();
 
             // Steps by two so each pass takes one (x, y) pair from the four attempt values.

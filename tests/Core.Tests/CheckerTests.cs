@@ -18,6 +18,8 @@ public class CheckerTests
 	{
 		Assert.Equal("true", c003.Check("-2.034,0.96", "-2,1", "0.2"));
 		Assert.Equal("false", c003.Check("-2.5,1", "-2,1", "0.2"));
+		// A point typed in brackets is split into "(1" and "9)", which must not reshape the formula.
+		Assert.Equal(QuestionError, c003.Check("(1,9)", "1,3", "0.01"));
 	}
 
 	[Fact]
@@ -53,6 +55,7 @@ public class CheckerTests
 	{
 		Assert.Equal("true", c005.Check("1,2", "1,2.5", "0.5"));
 		Assert.Equal("false", c005.Check("1,2", "1,3", "0.5"));
+		Assert.StartsWith("Syntax Error 2 in Question", c005.Check("(1,9)", "1,3", "0.01"));
 		Assert.Equal("true", c005.Check2("0,1,1,2", "1,-1,1", "0.01"));
 		Assert.Equal("false", c005.Check2("0,1,1,3", "1,-1,1", "0.01"));
 		Assert.Equal("true", c005.Check3("2,4,3,3", "1,-4,0,1", "0.01"));
@@ -64,6 +67,7 @@ public class CheckerTests
 	{
 		Assert.Equal("true", c010.Check("-2.034,0.96", "-2,1", "0.2"));
 		Assert.Equal("false", c010.Check("-2.3,0.96", "-2,1", "0.2"));
+		Assert.Equal(QuestionError, c010.Check("(1,9)", "1,3", "0.01"));
 		// Check2's bound is the constant 53, whatever errLevel says.
 		Assert.Equal("true", c010.Check2("0,50,1,2", "1,-1,1", "0.01"));
 		Assert.Equal("false", c010.Check2("0,100,1,2", "1,-1,1", "0.01"));
