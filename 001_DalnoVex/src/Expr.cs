@@ -59,8 +59,8 @@ namespace DalnoVex
 			input=new Lex(inStr);
 			vars=new Hashtable();
 			this.funs=funs;
-			// The integral entry is added to the shared table once and bound to this instance. A
-			// later Expr using the same table keeps that first delegate.
+			// The integral entry is added to the shared table once, so the parser knows it; eval
+			// runs each Expr's own integral, since the entry is bound to the first Expr only.
 			if(!funs.Contains("integral"))
 				funs.Add("integral",new Func3Var("integral",new Fun3Var(integral)));
 		}
@@ -93,6 +93,8 @@ namespace DalnoVex
 				case NodeType.fun2:
 					return ((Func2Var)node.fun).eval(eval(node.first),eval(node.second));
 				case NodeType.fun3:
+					if(node.fun.name=="integral")
+						return integral(node.first,eval(node.second),eval(node.third));
 					return ((Func3Var)node.fun).eval(node.first,eval(node.second),eval(node.third));
 			}
 			return Double.NaN;
@@ -241,7 +243,7 @@ namespace DalnoVex
 			else if(tok=="pi" || tok=="e" || tok=="E" || tok=="nan" || tok=="infinity" || Char.IsDigit(tok[0]) || tok[0]=='.')
 			{
 				ux=new Node(NodeType.constant);
-				ux.value=(tok=="pi" ? Math.PI : (tok=="e" || tok=="E" ? Math.E : (tok=="nan" ? Double.NaN : (tok=="infinity" ?  Double.PositiveInfinity  : Double.Parse(tok)))));
+				ux.value=(tok=="pi" ? Math.PI : (tok=="e" || tok=="E" ? Math.E : (tok=="nan" ? Double.NaN : (tok=="infinity" ?  Double.PositiveInfinity  : Double.Parse(tok,System.Globalization.CultureInfo.InvariantCulture)))));
 			}
 			else
 			{
@@ -259,7 +261,7 @@ namespace DalnoVex
 						vars.Add(tok1,new Var());
 					ux=new Node(NodeType.var);
 					ux.name=tok1;
-					return ux;
+					goto factorials;
 				}				
 				//-- special case: functions and exponents
 				tok=input.getToken();
@@ -325,6 +327,7 @@ namespace DalnoVex
 				}
 
 			}
+			factorials:
 			tok=input.getToken();
 			// Each '!' wraps the node again: 3!! = factorial(factorial(3)) = 720.
 			while(tok=="!")

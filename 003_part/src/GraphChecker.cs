@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CyveMex;
 using DalnoVex;
 
@@ -182,7 +183,7 @@ public class GraphChecker : Checker
             // 2*x1 - x2 with the second point's y. For example, x1=3 and x2=5 give x=1. This uses
             // double.Parse rather than the expression parser, so a non-numeric entry throws and
             // lands in the catch.
-            line3[4] = (2 * double.Parse(line1[0])  - double.Parse(line1[2])).ToString();
+            line3[4] = (2 * double.Parse(line1[0], CultureInfo.InvariantCulture)  - double.Parse(line1[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
             line3[5] = line1[3];
 
             Expr e2;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using DalnoVex;
 using CyveMex;
 
@@ -169,9 +170,9 @@ public class GraphChecker : Checker
             aAr[3] = uA[3];
             // The third point is the reflection of (uA[2], uA[3]) across the vertical line x =
             // uA[0], so a point on one side of the axis also gets checked on the other. Example:
-            // uA = 2,5,3,1 gives the extra point (1, 1). double.Parse uses the current culture and
+            // uA = 2,5,3,1 gives the extra point (1, 1). double.Parse reads the invariant culture and
             // throws on malformed input, which the catch turns into "Syntax Error".
-            aAr[4] = (2.0 * double.Parse(uA[0]) - double.Parse(uA[2])).ToString(); ;
+            aAr[4] = (2.0 * double.Parse(uA[0], CultureInfo.InvariantCulture) - double.Parse(uA[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture); ;
             aAr[5] = uA[3];
 
             // Compare the answer from the student (20pt)

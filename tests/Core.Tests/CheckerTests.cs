@@ -34,6 +34,8 @@ public class CheckerTests
 	{
 		Assert.Equal("true", c003.Check3("2,4,3,3", "1,-4,0,1", "0.01"));
 		Assert.Equal("false", c003.Check3("2,5,3,3", "1,-4,0,1", "0.01"));
+		// y = (x-1.5)^2 with vertex (1.5,0) and point (2.5,1), where the decimal separator is a comma.
+		DalnoVexTests.InGerman(() => Assert.Equal("true", c003.Check3("1.5,0,2.5,1", "1,-3,2.25,-1", "0.01")));
 	}
 
 	[Fact]
@@ -60,6 +62,7 @@ public class CheckerTests
 		Assert.Equal("false", c005.Check2("0,1,1,3", "1,-1,1", "0.01"));
 		Assert.Equal("true", c005.Check3("2,4,3,3", "1,-4,0,1", "0.01"));
 		Assert.Equal("false", c005.Check3("2,4,3,4", "1,-4,0,1", "0.01"));
+		DalnoVexTests.InGerman(() => Assert.Equal("true", c005.Check3("1.5,0,2.5,1", "1,-3,2.25,-1", "0.01")));
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using DalnoVex;
 using Xunit;
 
@@ -11,6 +13,15 @@ public class DalnoVexTests
 		if (!double.IsNaN(x))
 			e.SetVar("x", x);
 		return e.eval();
+	}
+
+	/// <summary>Runs a check where the decimal separator is a comma.</summary>
+	public static void InGerman(Action check)
+	{
+		CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+		try { check(); }
+		finally { Thread.CurrentThread.CurrentCulture = saved; }
 	}
 
 	[Fact]
@@ -89,6 +100,14 @@ public class DalnoVexTests
 		e.SetVar("x", 100);
 		Assert.Equal(109, e.eval(), 9);
 		Assert.Equal(100, e.GetVar("x"));
+
+		// A second Expr on the same table integrates over its own variables.
+		FunTable ft = new FunTable();
+		new Expr("1", ft);
+		Expr second = new Expr("integral(x*y,0,2)", ft);
+		Assert.Equal(1, second.parse());
+		second.SetVar("y", 3);
+		Assert.Equal(6, second.eval(), 9);
 	}
 
 	[Fact]
@@ -101,5 +120,6 @@ public class DalnoVexTests
 		Assert.Equal(double.PositiveInfinity, Eval("infinity"));
 		Assert.Equal(1500, Eval("1.5e3"));
 		Assert.Equal(0.025, Eval("2.5E-2"));
+		InGerman(() => Assert.Equal(2.5, Eval("2.5")));
 	}
 }
