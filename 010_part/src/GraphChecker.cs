@@ -67,7 +67,7 @@ public class GraphChecker : CyveMex.Checker {
 
 
             DalnoVex.FunTable fTable = new DalnoVex.FunTable();
-            DalnoVex.Expr e1 = new DalnoVex.Expr("53", fTable);
+            DalnoVex.Expr e1 = new DalnoVex.Expr("(" + errLevel + ")", fTable);
             System.Console.WriteLine("(" + errLevel + ")");
             // The answer must hold exactly the three line coefficients A, B, C and the attempt
             // exactly four numbers.

@@ -4,6 +4,9 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
+// RunMain redirects the one Console.Out, and the checkers print to it, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class AppTests
 {
 	/// <summary>

@@ -71,9 +71,8 @@ public class CheckerTests
 		Assert.Equal("true", c010.Check("-2.034,0.96", "-2,1", "0.2"));
 		Assert.Equal("false", c010.Check("-2.3,0.96", "-2,1", "0.2"));
 		Assert.Equal(QuestionError, c010.Check("(1,9)", "1,3", "0.01"));
-		// Check2's bound is the constant 53, whatever errLevel says.
-		Assert.Equal("true", c010.Check2("0,50,1,2", "1,-1,1", "0.01"));
-		Assert.Equal("false", c010.Check2("0,100,1,2", "1,-1,1", "0.01"));
+		Assert.Equal("true", c010.Check2("0,1,1,2", "1,-1,1", "0.01"));
+		Assert.Equal("false", c010.Check2("0,1.5,1,2", "1,-1,1", "0.01"));
 	}
 
 	[Fact]
