@@ -622,14 +622,12 @@ namespace ALRADEX
                 }
                 else
                 {
-                    f1.Close();
-                    Application.Exit();
+                    f1.Invoke(new MethodInvoker(delegate { f1.Close(); Application.Exit(); }));
                 }
             }
             else
             {
-                f1.Close();
-                Application.Exit();
+                f1.Invoke(new MethodInvoker(delegate { f1.Close(); Application.Exit(); }));
             }
         }
 

@@ -684,8 +684,8 @@ namespace ALRADEX
 
         /// <summary>
         /// Captures repeatedly until cancellation is requested. Any exception from a capture stops
-        /// the loop and returns false. Otherwise the result is true only when the loop ended
-        /// through cancellation.
+        /// the loop and is passed on to bgw_RunWorkerCompleted as its error. Otherwise the result
+        /// is true only when the loop ended through cancellation.
         /// </summary>
         private bool doCapture(bool isActWnd, BackgroundWorker mybgw, DoWorkEventArgs e) {
             while (!mybgw.CancellationPending) {
@@ -694,11 +694,11 @@ namespace ALRADEX
                 }
                 catch(System.Security.SecurityException exp) {
                     Console.WriteLine("screenShot Security Exception: " + exp.ToString());
-                    return false;
+                    throw;
                 }
                 catch(Exception exp) {
                     Console.WriteLine("screenShot capture Exception: " + exp.ToString());
-                    return false;
+                    throw;
                 }
             }
             if (mybgw.CancellationPending) {
@@ -724,6 +724,11 @@ namespace ALRADEX
             }
             else {
                 Console.WriteLine("completed");
+            }
+            // Restart and a failed capture come back to the ready state once the worker has ended.
+            if (!IsDisposed) {
+                WindowState = FormWindowState.Normal;
+                SetCaptureMode(CaptureMode.ReadyToCapture);
             }
         }
 
@@ -829,14 +834,15 @@ namespace ALRADEX
         }
 
         /// <summary>
-        /// Requests cancellation and returns to the ready state at once, without waiting for the
-        /// worker to finish.
+        /// Requests cancellation. The ready state returns at once when no capture runs, otherwise
+        /// when the worker has finished, so a capture cannot start while one still runs.
         /// </summary>
         private void doRestart(object sender, EventArgs e) {
             try {
                 bgw.CancelAsync();
                 WindowState = FormWindowState.Normal;
-                SetCaptureMode(CaptureMode.ReadyToCapture);
+                if (!bgw.IsBusy)
+                    SetCaptureMode(CaptureMode.ReadyToCapture);
             }
             catch(System.StackOverflowException exp) {
                 Console.WriteLine("Stack overflow {0}",exp.Message);

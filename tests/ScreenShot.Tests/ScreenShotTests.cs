@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -113,6 +114,38 @@ public class ScreenShotTests
 	}
 
 	[Fact]
+	public void FailedCaptureIsShownAndReturnsToReady()
+	{
+		using (FormTest f = new FormTest())
+		using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer())
+		{
+			Assert.True(f.parseArgs(new[] { Temp("/missing/shot"), "png", "200", "150", "-t10" }));
+			f.setSizes();
+			// The error is shown in a message box, which this timer closes.
+			bool shown = false;
+			closer.Interval = 100;
+			closer.Tick += delegate
+			{
+				Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(open => open != f);
+				if (box != null)
+				{
+					shown = true;
+					box.Close();
+				}
+			};
+			closer.Start();
+			Call(f, "CaptureSelection");
+			for (int i = 0; i < 100 && ((ToolStripLabel)Field(f, "LabelStatus")).Text != "Ready to capture."; i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
+			Assert.Equal("Ready to capture.", ((ToolStripLabel)Field(f, "LabelStatus")).Text);
+			Assert.True(shown);
+		}
+	}
+
+	[Fact]
 	public void CaptureModeSwitchesButtonsAndRestartTurnsThemBack()
 	{
 		string path = Temp("");
@@ -130,7 +163,14 @@ public class ScreenShotTests
 				Thread.Sleep(50);
 			Assert.True(File.Exists(path + ".png"));
 
+			// The capture buttons stay off until the running capture has ended.
 			Call(f, "doRestart");
+			Assert.False(((ToolStripButton)Field(f, "ButtonCapture")).Enabled);
+			for (int i = 0; i < 100 && !((ToolStripButton)Field(f, "ButtonCapture")).Enabled; i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
 			Assert.True(((ToolStripButton)Field(f, "ButtonCapture")).Enabled);
 			Assert.False(((ToolStripButton)Field(f, "ButtonRestart")).Enabled);
 			Assert.Equal("Ready to capture.", ((ToolStripLabel)Field(f, "LabelStatus")).Text);
