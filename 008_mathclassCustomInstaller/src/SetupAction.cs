@@ -235,9 +235,10 @@ using System.DirectoryServices;
 
                     config.Save();
                 }
-                catch
+                catch (Exception e)
                 {
-                    // no-op. User should do the change manually
+                    // The install fails and tells the user what to set by hand.
+                    throw new InstallException("The connection strings could not be written to web.config: " + e.Message, e);
                 }
             }
 	
@@ -262,9 +263,10 @@ using System.DirectoryServices;
 
                     config.Save();
                 }
-                catch
+                catch (Exception e)
                 {
-                    // no-op. User should do the change manually
+                    // The install fails and tells the user what to set by hand.
+                    throw new InstallException("The mail settings could not be written to web.config: " + e.Message, e);
                 }
             }
             
@@ -500,7 +502,7 @@ using System.DirectoryServices;
 
             /// <summary>
             /// Connects to master because the target database is being removed. Any failure is
-            /// ignored so uninstall can go on.
+            /// ignored so uninstall can go on, and the connection is closed either way.
             /// </summary>
             public static void uninstall(string dbSource, string database)
             {
@@ -513,6 +515,10 @@ using System.DirectoryServices;
                 catch
                 {
                     // no-op here
+                }
+                finally
+                {
+                    sqlCon.Close();
                 }
             }
     
@@ -585,12 +591,13 @@ using System.DirectoryServices;
                 catch (SqlException e)
                 {
                     // Scripts named with alter or rollback pass the error on. Any other failed
-                    // script has its database detached instead, and the error stops there.
+                    // script has its database detached first, then passes the error on too.
                     if (script.Contains("alter"))
                         throw e;
                     if (script.Contains("rollback"))
                         throw e;
                     ExecuteDrop(sqlCon, database);
+                    throw e;
                 }
                 finally
                 {
@@ -637,8 +644,8 @@ using System.DirectoryServices;
                 Assembly myAssembly = Assembly.GetExecutingAssembly();
                 Stream stream = myAssembly.GetManifestResourceStream(
                     myAssembly.GetName().Name + "." + name);
-                StreamReader reader = new StreamReader(stream);
-                return reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(stream))
+                    return reader.ReadToEnd();
             }
         }
     }   // end of class SetupAction
