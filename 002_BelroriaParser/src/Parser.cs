@@ -421,6 +421,14 @@ namespace BelroriaParser
                                     return;
                                 }
                             }                
+                            // A second '.', or one in the exponent, makes no number.
+                            if (expression[i] == '.' && word.IndexOfAny(new char[] { '.', 'e' }) != -1)
+                            {
+                                flag = true;
+                                tok.type = Type.Error;
+                                PrintError("Invalid syntax!!", pos);
+                                return;
+                            }
                             word += expression[ i ];
                             break;
                         }
@@ -440,7 +448,7 @@ namespace BelroriaParser
                         {
                             state = 1;
                             tok.name = word;
-                            tok.value = double.Parse(word);
+                            tok.value = double.Parse(word, System.Globalization.CultureInfo.InvariantCulture);
                             tok.position = startPos;
                             tok.type = Type.Value;
                             infix_expr.Add(tok);
@@ -596,7 +604,7 @@ namespace BelroriaParser
                 tok.name = word;
                 if ( state == 2 )
                 {
-                    tok.value = double.Parse(word);
+                    tok.value = double.Parse(word, System.Globalization.CultureInfo.InvariantCulture);
                     tok.position = startPos;
                     tok.type = Type.Value;
                 }
@@ -800,7 +808,7 @@ namespace BelroriaParser
             start = startPos + 1;
             while (start < infix_expr.Count)
             {
-                if (((Token)infix_expr[start]).type == Type.Value && !gotVal && ((Token)infix_expr[start+1]).name == "(" && tmpQue.Count == 1)
+                if (((Token)infix_expr[start]).type == Type.Value && !gotVal && start + 1 < infix_expr.Count && ((Token)infix_expr[start+1]).name == "(" && tmpQue.Count == 1)
                 {
                     gotVal = true;
                     tmpQue.Enqueue(((Token)infix_expr[start]));
@@ -1062,6 +1070,8 @@ namespace BelroriaParser
                 tok = ( Token )result.Pop();
                 end_result = tok.value;
             }
+            else
+                flag = true;    //no single value was left, e.g. a bare comma list
         }
         /// <summary>
         /// Evaluates the expression of the form value1 operator value2
@@ -1511,7 +1521,7 @@ namespace BelroriaParser
                         else
                         {
                             if ( ((Token)args[0]).value > 0 )
-                                result.value = (((Token)args[0]).value + result.value) / ((Token)args[0]).value;
+                                result.value = (1 + result.value) / ((Token)args[0]).value;
                         }
                         result.value = Math.Log(result.value, Math.E);
                     }
@@ -1541,12 +1551,12 @@ namespace BelroriaParser
                     {
                         result.name = name + "(" + ((Token)args[0]).value + ")";
                         result.value = Math.Sqrt( 1 + ((Token)args[0]).value * ((Token)args[0]).value);
-                        if ( ((Token)args[0]).value < -1 )
-                            result.value = (((Token)args[0]).value - result.value) / ((Token)args[0]).value;
+                        if ( ((Token)args[0]).value < 0 )
+                            result.value = (1 - result.value) / ((Token)args[0]).value;
                         else
                         {
                             if ( ((Token)args[0]).value > 0 )
-                                result.value = (((Token)args[0]).value + result.value) / ((Token)args[0]).value;
+                                result.value = (1 + result.value) / ((Token)args[0]).value;
                         }
                         result.value = Math.Log(result.value, Math.E);
                     }

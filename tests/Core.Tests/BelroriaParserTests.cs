@@ -30,6 +30,7 @@ public class BelroriaParserTests
 		Assert.Equal("7", Run("1+2*3"));
 		Assert.Equal("2.5", Run("10/4"));
 		Assert.Equal("-4", Run("1-2-3"));
+		DalnoVexTests.InGerman(() => { Run("2.5*2"); Assert.Equal(5, parser.Result); });
 	}
 
 	[Fact]
@@ -41,6 +42,14 @@ public class BelroriaParserTests
 		Assert.Equal(Math.Atan2(1, 2).ToString(), Run("arctan2(1,2)"));
 		Assert.Equal("7", Run("max(2,7)"));
 		Assert.Equal("2", Run("sqrt(4)"));
+	}
+
+	[Fact]
+	public void InverseHyperbolicSecantAndCosecant()
+	{
+		Assert.Equal(Math.Log((1 + Math.Sqrt(0.75)) / 0.5), double.Parse(Run("arcsech(0.5)")), 12);
+		Assert.Equal(Math.Log((1 + Math.Sqrt(5)) / 2), double.Parse(Run("arccsch(2)")), 12);
+		Assert.Equal(-Math.Log((1 + Math.Sqrt(5)) / 2), double.Parse(Run("arccsch(-2)")), 12);
 	}
 
 	[Fact]
@@ -70,6 +79,7 @@ public class BelroriaParserTests
 		Assert.Contains("bracket mismatch!!<br />Ans_Part:&nbsp;1&nbsp;&nbsp;Position:&nbsp;2.", Run("1+2)"));
 		Assert.Contains("bracket mismatch!!<br />Ans_Part:&nbsp;1&nbsp;&nbsp;Position:&nbsp;0.", Run("((1)"));
 		Assert.Contains("No Values!!<br />Ans_Part:&nbsp;1&nbsp;&nbsp;Position:&nbsp;3.", Run("2*()"));
+		Assert.Contains("Invalid syntax!!<br />Ans_Part:&nbsp;1&nbsp;&nbsp;Position:&nbsp;3.", Run("1.2.3+4"));
 	}
 
 	[Fact]
