@@ -185,6 +185,9 @@ public class GraphChecker : Checker
             // lands in the catch.
             line3[4] = (2 * double.Parse(line1[0], CultureInfo.InvariantCulture)  - double.Parse(line1[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
             line3[5] = line1[3];
+            // A second point on the axis is its own reflection, so it could not show the vertex.
+            if (double.Parse(line1[2], CultureInfo.InvariantCulture) == double.Parse(line1[0], CultureInfo.InvariantCulture))
+                return "false";
 
             Expr e2;
             int e2P;

@@ -174,6 +174,9 @@ public class GraphChecker : Checker
             // throws on malformed input, which the catch turns into "Syntax Error".
             aAr[4] = (2.0 * double.Parse(uA[0], CultureInfo.InvariantCulture) - double.Parse(uA[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture); ;
             aAr[5] = uA[3];
+            // A second point on the axis is its own reflection, so it could not show the vertex.
+            if (double.Parse(uA[2], CultureInfo.InvariantCulture) == double.Parse(uA[0], CultureInfo.InvariantCulture))
+                return "false";
 
             // Compare the answer from the student (20pt)
             for (int i = 0; i < 6; i = i + 2)
