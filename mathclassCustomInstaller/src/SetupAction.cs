@@ -18,7 +18,7 @@ using System.Net.Mail;
 using System.DirectoryServices;
 
     /// <summary>
-    /// SetupAction for step2.
+    /// Installer action: IIS application pool and script maps, databases and web.config settings.
     /// </summary>
     [RunInstaller(true)]
     public class SetupAction : Installer
@@ -195,13 +195,13 @@ using System.DirectoryServices;
             public static void configConnectionString(string targetSite, string targetVDir)
             {
                 // OpenWebConfiguration needs the site's ServerComment name, not its W3SVC/n index.
-                string schemaClassName = getFriendlySiteName(targetSite);
+                string siteName = getFriendlySiteName(targetSite);
 
                 try
                 {
                     System.Configuration.Configuration config = 
                             System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/" 
-                                        + targetVDir, schemaClassName);
+                                        + targetVDir, siteName);
                     
                     // set up mc database connection
                     string mcConnStr = DBInstaller.getConnectionString(dbSource, MC + "DB");
@@ -244,13 +244,13 @@ using System.DirectoryServices;
 	
             public static void configEmail(string targetSite, string targetVDir, string email, string mailServer)
             {
-                string schemaClassName = getFriendlySiteName(targetSite);
+                string siteName = getFriendlySiteName(targetSite);
 
                 try
                 {
                     System.Configuration.Configuration config = 
                             System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/" 
-                                        + targetVDir, schemaClassName);
+                                        + targetVDir, siteName);
                     
                     // set up smtp info
                     MailSettingsSectionGroup mailSettings = config.GetSectionGroup("system.net/mailSettings") 
@@ -274,11 +274,11 @@ using System.DirectoryServices;
                                     string rootOrg, string videoServer, string videoRoot, string ftpRoot,
                                     string chatServer, string email)
             {
-                string schemaClassName = getFriendlySiteName(targetSite);
+                string siteName = getFriendlySiteName(targetSite);
 
                 System.Configuration.Configuration config = 
                         System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/" + targetVDir, 
-                                                    schemaClassName);
+                                                    siteName);
 
                 // set up mcGlobals
                 mcGlobals mcSection = config.GetSection("webclass/mcGlobals") as mcGlobals;
@@ -296,9 +296,9 @@ using System.DirectoryServices;
 
             public static void configADsection(string targetSite, string targetVDir, string adName, string adStr)
             {
-                    string schemaClassName = getFriendlySiteName(targetSite);
+                    string siteName = getFriendlySiteName(targetSite);
                     System.Configuration.Configuration config
-                        = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/"+ targetVDir, schemaClassName);   
+                        = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/"+ targetVDir, siteName);   
                 try
                 {
 
@@ -315,7 +315,6 @@ using System.DirectoryServices;
                     
                     // DPAPI machine protection is used, so the site must run on the same machine
                     // to read the section.
-                    section.SectionInformation.ProtectSection("DataProtectionConfigurationProvider");
                     section.SectionInformation.ProtectSection("DataProtectionConfigurationProvider");
                     section.SectionInformation.ForceSave = true;
                     
@@ -396,7 +395,7 @@ using System.DirectoryServices;
             {
                 DirectoryEntry newVDirEntry = new DirectoryEntry(
                     String.Format(FMTIISSTR, targetSite, IISSTRSEP, SetupAction.targetVDir));
-                String schemaClassName = newVDirEntry.SchemaClassName.ToString();
+                String schemaClassName = newVDirEntry.SchemaClassName;
                 if (schemaClassName.EndsWith("VirtualDir"))
                 {
                     // AppCreate3 with mode 2 makes a pooled application, and true creates the pool
@@ -452,15 +451,15 @@ using System.DirectoryServices;
             {
                 // Opens the site ROOT, the parent node; the child directory is deleted through it
                 // by class and name.
-                DirectoryEntry newVDirEntry = new DirectoryEntry(
+                DirectoryEntry rootEntry = new DirectoryEntry(
                     string.Format(FMTIISSTR, targetSite, "", ""));
                 // Only a VirtualDir parent is used; otherwise nothing is deleted.
-                String schemaClassName = newVDirEntry.SchemaClassName.ToString(); 
+                String schemaClassName = rootEntry.SchemaClassName; 
                 if (schemaClassName.EndsWith("VirtualDir"))
                 {
                     Object[] args = new Object[2] { schemaClassName, targetVDir };
-                    newVDirEntry.Invoke("Delete", args);
-                    newVDirEntry.CommitChanges();
+                    rootEntry.Invoke("Delete", args);
+                    rootEntry.CommitChanges();
                 }
             }
 
@@ -527,8 +526,7 @@ using System.DirectoryServices;
             /// </summary>
             private static string getConnectionString(string dbSource)
             {
-                string conString = "data source=" + dbSource + ";" + "integrated security=SSPI";
-                return conString;
+                return "data source=" + dbSource + ";" + "integrated security=SSPI";
             }
             
             /// <summary>
@@ -538,9 +536,8 @@ using System.DirectoryServices;
             /// </summary>
             public static string getConnectionString(string dbSource, string database)
             {
-                string conString = "data source=" + dbSource + ";" + "integrated security=SSPI;" 
+                return "data source=" + dbSource + ";" + "integrated security=SSPI;" 
                                         + "initial catalog=" + database;
-                return conString;
             }
 
             static void ExecuteSql(string conStr, string database, string script, string targetDir)
@@ -554,14 +551,14 @@ using System.DirectoryServices;
                 // when code is built, then copied from codespace to site dir
                 // the target dir may have different form from the default msi dir
                 // so need Filter
-                string[] lines;
-                string t = GetScript(script);
+                string[] batches;
+                string sql = GetScript(script);
                 try
                 {
                     // Scripts carry a fixed folder path; this rewrites it to the install folder so
                     // file paths in the SQL point where the files were copied. A failed replace is
                     // ignored and the script's own path is used.
-                    t = Regex.Replace(t, DEFAULTDBDIR, targetDir, RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                    sql = Regex.Replace(sql, DEFAULTDBDIR, targetDir, RegexOptions.IgnoreCase | RegexOptions.Multiline);
                 }
                 catch(Exception)
                 {
@@ -570,7 +567,7 @@ using System.DirectoryServices;
                 }
                 // SqlCommand cannot run GO, so the script is sent one batch at a time; empty
                 // pieces are skipped.
-                lines = regex.Split(t);
+                batches = regex.Split(sql);
 
                 SqlConnection sqlCon = new SqlConnection(conStr);
                 sqlCon.Open();
@@ -578,11 +575,11 @@ using System.DirectoryServices;
                 cmd.Connection = sqlCon;
                 try
                 {
-                    foreach (string line in lines)
+                    foreach (string batch in batches)
                     {
-                        if (line.Length > 0)
+                        if (batch.Length > 0)
                         {
-                            cmd.CommandText = line;
+                            cmd.CommandText = batch;
                             cmd.CommandType = CommandType.Text;
                             cmd.ExecuteNonQuery();
                         }
