@@ -111,9 +111,7 @@ namespace ALRADEX
                 var h = FormTest.getHeight(r.Bottom - r.Top);
 
                 // The rectangle uses the screen coordinates reported by GetWindowRect.
-                var b = new Rectangle(r.Left, r.Top, w, h);
-
-                this.captureBounds = b;
+                this.captureBounds = new Rectangle(r.Left, r.Top, w, h);
                 this.capturedWnd = hWnd;
                 // Setting DialogResult closes a modally shown dialog. On a measuring error it
                 // stays open so another window can be chosen.
@@ -255,8 +253,7 @@ namespace ALRADEX
             // cbSize must be set before the native call. That makes the struct's field order and
             // types part of the contract.
             wi.cbSize = (uint)Marshal.SizeOf(wi);
-            int status = _GetWindowInfo(hWnd, ref wi);
-            return status;
+            return _GetWindowInfo(hWnd, ref wi);
         }
 
         /// <summary>
@@ -507,7 +504,7 @@ namespace ALRADEX
         /// <summary>
         /// makeLabel
         /// </summary>
-        private Label makeLabel(String text, String nm, bool isTitle, int x, ref int y)
+        private Label makeLabel(String text, String name, bool isTitle, int lines, ref int y)
         {
             Label labelTemp = new Label();
             if (isTitle)
@@ -515,15 +512,14 @@ namespace ALRADEX
                 labelTemp.Font = new Font("Tahoma", 8.0f, FontStyle.Italic | FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
             }
             labelTemp.Location = new System.Drawing.Point(15, y);
-            labelTemp.Name = nm;
-            // The x argument counts text lines at 13 pixels each. The horizontal position is
-            // always 15.
-            labelTemp.Size = new System.Drawing.Size(400, x * 13);
+            labelTemp.Name = name;
+            // Each text line is 13 pixels high. The horizontal position is always 15.
+            labelTemp.Size = new System.Drawing.Size(400, lines * 13);
             labelTemp.Text = text;
             labelTemp.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             // Moves y by 15 per line for titles and 21 per line for body text. For example, a
             // 3-line body gives a height of 39 and moves y by 63.
-            y += x * (13 + (isTitle ? 2 : 8));
+            y += lines * (13 + (isTitle ? 2 : 8));
             return labelTemp;
         }
 
@@ -532,36 +528,36 @@ namespace ALRADEX
         /// </summary>
         private void InitializeComponent()
         {
-            int x = 25;
+            int y = 25;
             int width = 430;
 
             StringBuilder sb = new StringBuilder("");
             Button buttonClose = new Button();
             this.SuspendLayout();
 
-            this.Controls.Add(makeLabel("Capture Selection button", "Selection", true, 1, ref x));
+            this.Controls.Add(makeLabel("Capture Selection button", "Selection", true, 1, ref y));
             sb.Append("Part of the screen framed by the red outlines of the ");
             sb.Append("capture tool will be transmitted. If the active window ");
             sb.Append("is changed from Window A to Window B, the part of Window B "); 
             sb.Append("will be transmitted. ");
-            this.Controls.Add(makeLabel(sb.ToString(), "hSelection", false, 3, ref x));
+            this.Controls.Add(makeLabel(sb.ToString(), "hSelection", false, 3, ref y));
 
-            this.Controls.Add(makeLabel("Capture Active Window button", "ActiveWindow", true, 1, ref x));
+            this.Controls.Add(makeLabel("Capture Active Window button", "ActiveWindow", true, 1, ref y));
             sb = new StringBuilder("");
             sb.Append("The screen will be transmitted. If you change the active window "); 
             sb.Append("from Window A to Window B, Window B will be transmitted. "); 
-            this.Controls.Add(makeLabel(sb.ToString(), "hactw", false, 2, ref x));
+            this.Controls.Add(makeLabel(sb.ToString(), "hactw", false, 2, ref y));
 
-            this.Controls.Add(makeLabel("Capture Selected Window button", "SelectedWindow", true, 1, ref x));
+            this.Controls.Add(makeLabel("Capture Selected Window button", "SelectedWindow", true, 1, ref y));
             sb = new StringBuilder("");
             sb.Append("The selected window will be transmitted independent of what "); 
             sb.Append("the active window is. ");
-            this.Controls.Add(makeLabel(sb.ToString(), "hselw", false, 2, ref x));
+            this.Controls.Add(makeLabel(sb.ToString(), "hselw", false, 2, ref y));
 
 
             // buttonClose
             buttonClose.DialogResult = DialogResult.OK;
-            buttonClose.Location = new System.Drawing.Point((width - 75) / 2, x = x + 25);
+            buttonClose.Location = new System.Drawing.Point((width - 75) / 2, y = y + 25);
             buttonClose.Name = "ButtonClose";
             buttonClose.Size = new System.Drawing.Size(75, 23);
             buttonClose.TabIndex = 0;
@@ -573,7 +569,7 @@ namespace ALRADEX
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = buttonClose;
-            this.ClientSize = new System.Drawing.Size(width, x + 50);
+            this.ClientSize = new System.Drawing.Size(width, y + 50);
             this.ControlBox = false;
             this.Controls.Add(buttonClose);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;

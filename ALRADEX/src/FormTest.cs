@@ -276,7 +276,7 @@ namespace ALRADEX
             // ButtonCapture
             //
             ButtonCapture.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            ButtonCapture.Image = (Image)getIcon("camera");
+            ButtonCapture.Image = getIcon("camera");
             ButtonCapture.Name = "ButtonCaptureSelection";
             ButtonCapture.Size = new System.Drawing.Size(23, 22);
             ButtonCapture.Text = "Capture selection";
@@ -285,7 +285,7 @@ namespace ALRADEX
             // ButtonCaptureActiveWindow
             //
             ButtonCaptureFullScreen.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            ButtonCaptureFullScreen.Image = (Image)getIcon("window");
+            ButtonCaptureFullScreen.Image = getIcon("window");
             ButtonCaptureFullScreen.Name = "ButtonCaptureActiveWindow";
             ButtonCaptureFullScreen.Size = new System.Drawing.Size(23, 22);
             ButtonCaptureFullScreen.Text = "Capture screen";
@@ -293,7 +293,7 @@ namespace ALRADEX
 
             // ButtonCaptureSelectedWindow
             ButtonCaptureWindow.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            ButtonCaptureWindow.Image = (Image)getIcon("NewWindow");
+            ButtonCaptureWindow.Image = getIcon("NewWindow");
             ButtonCaptureWindow.ImageTransparentColor = ((Bitmap)(ButtonCaptureWindow.Image)).GetPixel(1,1);
             ButtonCaptureWindow.Name = "ButtonCaptureSelectedWindow";
             ButtonCaptureWindow.Size = new System.Drawing.Size(23, 22);
@@ -303,7 +303,7 @@ namespace ALRADEX
             // ButtonRestart
             //
             ButtonRestart.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            ButtonRestart.Image = (Image)getIcon("restart");
+            ButtonRestart.Image = getIcon("restart");
             ButtonRestart.Name = "ButtonRestart";
             ButtonRestart.Size = new System.Drawing.Size(23, 22);
             ButtonRestart.Text = "Restart";
@@ -317,7 +317,7 @@ namespace ALRADEX
             // ButtonInfo
             ButtonInfo.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
             ButtonInfo.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            ButtonInfo.Image = (Image)getIcon("info");
+            ButtonInfo.Image = getIcon("info");
             ButtonInfo.Name = "ButtonInfo";
             ButtonInfo.Size = new System.Drawing.Size(23, 22);
             ButtonInfo.Text = "Info";
@@ -327,7 +327,7 @@ namespace ALRADEX
             //
             this.ButtonHelp.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
             this.ButtonHelp.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.ButtonHelp.Image = (Image)getIcon("help");
+            this.ButtonHelp.Image = getIcon("help");
             this.ButtonHelp.Name = "ButtonHelp";
             this.ButtonHelp.Size = new System.Drawing.Size(23, 22);
             this.ButtonHelp.Text = "Help";
@@ -393,8 +393,7 @@ namespace ALRADEX
             Console.WriteLine("iconNm is ***" + iconNm + "***");
             Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             ResourceManager rm = new ResourceManager("screenShot",thisExe);
-            Bitmap image = (Bitmap)rm.GetObject(iconNm);
-            return image;
+            return (Bitmap)rm.GetObject(iconNm);
         }
         protected void setIcon(string iconNm) {
             // Inserts a space between a lowercase letter and the following capital, so
@@ -405,8 +404,7 @@ namespace ALRADEX
             try {
                 Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
                 ResourceManager rm = new ResourceManager("screenShot",thisExe);
-                Icon icon = (Icon)rm.GetObject(iconNm);
-                IconCapture.Icon = icon;
+                IconCapture.Icon = (Icon)rm.GetObject(iconNm);
             }
             catch (Exception e) {
                 Console.WriteLine("failed to get the icon:" + e.ToString());
@@ -538,9 +536,9 @@ namespace ALRADEX
 
             // RectangleToScreen(ClientRectangle) minus the window's Left/Top gives the client
             // area's offset inside the window, past the title bar and border, because a Region is
-            // in window coordinates. The bottom loses the toolbar height plus 20 (2 * padding).
+            // in window coordinates. The bottom loses the toolbar height plus 2 * padding.
             // For example, a 464x349 client area with a 25-pixel strip leaves a 444x304 hole.
-            inner = new Rectangle(inner.Left - Left + padding, inner.Top - Top + padding, inner.Width - (2 * padding), inner.Height - StripBottom.Height - 20);
+            inner = new Rectangle(inner.Left - Left + padding, inner.Top - Top + padding, inner.Width - (2 * padding), inner.Height - StripBottom.Height - (2 * padding));
 
             region.Exclude(inner);
             Region = region;
@@ -752,14 +750,10 @@ namespace ALRADEX
         /// (100,100,400,300), that point is (300,250).
         /// </summary>
         private IntPtr getWindowFromRect(Rectangle r) {
-            IntPtr hWnd;
-
             int cx = (r.Width)/2 + r.Left;
             int cy = (r.Height)/2 + r.Top;
 
-            hWnd = _WindowFromPoint(new POINT { X = cx, Y = cy});
-
-            return hWnd;
+            return _WindowFromPoint(new POINT { X = cx, Y = cy});
         }
 
 #endregion
@@ -771,7 +765,7 @@ namespace ALRADEX
             Rectangle bounds = this.ClientRectangle;
             const int adjust = 10;
 
-            bounds = new Rectangle(adjust, adjust, bounds.Width - (2 * adjust), bounds.Height - StripBottom.Height -20); 
+            bounds = new Rectangle(adjust, adjust, bounds.Width - (2 * adjust), bounds.Height - StripBottom.Height - (2 * adjust));
             capturedWnd = IntPtr.Zero;
             System.Console.WriteLine("selection's handle is ***" + capturedWnd.ToString() + "***");
             bounds = RectangleToScreen(bounds);
