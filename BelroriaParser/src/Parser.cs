@@ -387,7 +387,6 @@ namespace BelroriaParser
                                 return ;
                             }
 
-                            //additions
                             //Check for exceptions for factorial............
                             if (tok.name == "!" && pos != expression.Length)
                             {
@@ -476,7 +475,6 @@ namespace BelroriaParser
                                 return;
                             }
 
-                            //additions
                             //Check for exceptions for factorial............
                             if (tok.name == "!" && pos != expression.Length)
                             {
@@ -568,7 +566,6 @@ namespace BelroriaParser
                                 return;
                             }
 
-                            //additions
                             //Check for exceptions for factorial............
                             if (tok.name == "!" && pos != expression.Length)
                             {
@@ -644,7 +641,7 @@ namespace BelroriaParser
                 if ( ((Token)infix_expr[i]).type == Type.Variable )
                 {
                     foreach (Token tokInVar in variables)
-                        if ((tokInVar).name == ((Token)infix_expr[i]).name)
+                        if (tokInVar.name == ((Token)infix_expr[i]).name)
                         {
                             Token temp = (Token) infix_expr[i];
                             temp.value = tokInVar.value;
@@ -1169,8 +1166,7 @@ namespace BelroriaParser
 
             if (num<0)//fact of -ve numbers is not defined
             {
-                fact = double.NaN;
-                return fact;
+                return double.NaN;
             }
 
             //once the product exceeds the range of a double it stays infinite

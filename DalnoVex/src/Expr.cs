@@ -332,8 +332,7 @@ namespace DalnoVex
 			// Each '!' wraps the node again: 3!! = factorial(factorial(3)) = 720.
 			while(tok=="!")
 			{
-				Node ix=new Node(ux);
-				ux=ix;
+				ux=new Node(ux);
 				ux.fun=(Func)funs["factorial"];
 				tok=input.getToken();		
 			}
@@ -349,7 +348,6 @@ namespace DalnoVex
 		public double integral(Node fun,double a,double b)
 		{
 			double integral=0;			
-			double x;
 			double save=GetVar("x");
 			for(int i=0;i<8;i++)
 			{

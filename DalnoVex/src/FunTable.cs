@@ -140,8 +140,7 @@ namespace DalnoVex
 		{
 			// Adding .5 and flooring rounds to the nearest integer, so non-integer results are
 			// rounded too. Example: binomial(5,2) = exp(ln 120 - ln 2 - ln 6) = 10.
-			double i=Math.Floor(.5+Math.Exp(lngamma(n+1)-lngamma(k+1)-lngamma(n-k+1)));
-			return i;
+			return Math.Floor(.5+Math.Exp(lngamma(n+1)-lngamma(k+1)-lngamma(n-k+1)));
 		}
 		public static double factorial(double n)
 		{

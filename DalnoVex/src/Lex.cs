@@ -104,13 +104,13 @@ namespace DalnoVex
 			if(Char.IsDigit(ch) || ch=='.')
 			{
 
-				bool decimalPoint=(ch=='.' ? true : false);
+				bool decimalPoint=(ch=='.');
 				token=""+ch;
 				while(charInd<inputStr.Length)
 				{
 					ch=inputStr[charInd];
 					// Only the first '.' is taken, so "1.2.3" becomes "1.2" followed by ".3".
-					if(Char.IsDigit(ch) || (ch!='.' ? false : !decimalPoint))
+					if(Char.IsDigit(ch) || (ch=='.' && !decimalPoint))
 					{
 						token+=ch;
 						if(ch=='.') decimalPoint=true;

@@ -15,14 +15,12 @@ public class GraphChecker : Checker
 
             // Checker algorithm (question, answer)
 
-            // Syntax check question (10pt)
+            // Syntax check question
             Expr q = new Expr(errLevel, funtab);
 
-            // Check answer, should return +/- something (10pt)
-            string userVal = attempt;
-            uA = userVal.Split(',');
-            string ansVal = answer;
-            aA = ansVal.Split(',');
+            // Check answer, should return +/- something
+            uA = attempt.Split(',');
+            aA = answer.Split(',');
             // The error text appends both part counts so the mismatch can be seen in the report.
             if (aA.Length != 2 || uA.Length != 2)
             {
@@ -44,11 +42,11 @@ public class GraphChecker : Checker
                 return "Syntax Error 2 in Question.  Please report this to your instructor." + qRc.ToString() + " " + aRc.ToString();
             }
 
-            // Evaluate question and answer (10pt)
+            // Evaluate question and answer
             double qVal = q.eval();
             double aVal = a.eval();
 
-            // Check student answer lies within the tolerance of the actual answer (20pt)
+            // Check student answer lies within the tolerance of the actual answer
             if (aVal <= qVal * qVal)
             {
                 return "true";
@@ -73,12 +71,10 @@ public class GraphChecker : Checker
             FunTable funtab = new FunTable();
 
             // Here is the basic answer from the Qtype external file
-            string userVal = attempt;
-            uA = userVal.Split(',');
-            string expectVal = answer;
-            aA = expectVal.Split(',');
+            uA = attempt.Split(',');
+            aA = answer.Split(',');
 
-            // Syntax check for user answer and checking question (10pt)
+            // Syntax check for user answer and checking question
             string syntaxErr = "Syntax Error in Question.  Please report this to your instructor.";
             // The answer must hold the three line coefficients and the attempt two points as
             // x1,y1,x2,y2.
@@ -90,7 +86,7 @@ public class GraphChecker : Checker
                 if (new Expr(v, funtab).parse() < 0)
                     return syntaxErr;
 
-            // Basic calces on the question (10pt)
+            // Basic calces on the question
             Expr question = new Expr(errLevel, funtab);
             int errQ = question.parse();
             if (errQ < 0)
@@ -99,7 +95,7 @@ public class GraphChecker : Checker
             }
             double qVal = question.eval();
 
-            // Compare the answer from the student (20pt)
+            // Compare the answer from the student
             for (int i = 0; i < 4; i = i + 2)
             {
                 // Substitutes point (uA[i], uA[i+1]) into the line a*x + b*y + c taken from the
@@ -137,12 +133,10 @@ public class GraphChecker : Checker
             string[] aAr = new string[6];
 
             // Here is the basic answer from the Qtype external file
-            string userVal = attempt;
-            uA = userVal.Split(',');
-            string expectVal = answer;
-            aA = expectVal.Split(',');
+            uA = attempt.Split(',');
+            aA = answer.Split(',');
 
-            // Syntax check for user answer and checking question (10pt)
+            // Syntax check for user answer and checking question
             string syntaxErr = "Syntax Error in Question.  Please report this to your instructor.";
             // The answer holds four coefficients of a*x*x + b*x + c + d*y, and the attempt holds
             // the vertex followed by one more point.
@@ -154,7 +148,7 @@ public class GraphChecker : Checker
                 if (new Expr(v, funtab).parse() < 0)
                     return syntaxErr;
 
-            // Basic calces on the question (10pt)
+            // Basic calces on the question
             Expr question = new Expr(errLevel, funtab);
             int errQ = question.parse();
             if (errQ < 0)
@@ -172,13 +166,13 @@ public class GraphChecker : Checker
             // uA[0], so a point on one side of the axis also gets checked on the other. Example:
             // uA = 2,5,3,1 gives the extra point (1, 1). double.Parse reads the invariant culture and
             // throws on malformed input, which the catch turns into "Syntax Error".
-            aAr[4] = (2.0 * double.Parse(uA[0], CultureInfo.InvariantCulture) - double.Parse(uA[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture); ;
+            aAr[4] = (2.0 * double.Parse(uA[0], CultureInfo.InvariantCulture) - double.Parse(uA[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
             aAr[5] = uA[3];
             // A second point on the axis is its own reflection, so it could not show the vertex.
             if (double.Parse(uA[2], CultureInfo.InvariantCulture) == double.Parse(uA[0], CultureInfo.InvariantCulture))
                 return "false";
 
-            // Compare the answer from the student (20pt)
+            // Compare the answer from the student
             for (int i = 0; i < 6; i = i + 2)
             {
                 // A point on the parabola makes this expression 0; all three points, including the

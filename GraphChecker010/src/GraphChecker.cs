@@ -6,8 +6,8 @@ public class GraphChecker : CyveMex.Checker {
       //*** Function to test for the Main ***-->    
     static void Main(string[] args)
     {
-        GraphChecker Numbers = new GraphChecker();
-        System.Console.WriteLine(Numbers.Check("-2.034,0.96", "-2,1", "0.2"));
+        GraphChecker checker = new GraphChecker();
+        System.Console.WriteLine(checker.Check("-2.034,0.96", "-2,1", "0.2"));
     }
 
 
@@ -15,25 +15,25 @@ public class GraphChecker : CyveMex.Checker {
     //*** Check #1 ***-->
     public override string Check(string attempt, string answer, string errLevel) {
         try {
-            string[] newcata = attempt.Split( ','); 
-            string[] newcatb = answer.Split( ','); 
+            string[] attemptParts = attempt.Split( ','); 
+            string[] answerParts = answer.Split( ','); 
 
             DalnoVex.FunTable fTable = new DalnoVex.FunTable();
             DalnoVex.Expr e1 = new DalnoVex.Expr("(" + errLevel + ")", fTable);
             // Exactly one comma is required in both attempt and answer; a missing or extra
             // coordinate is reported as a question error, not as a wrong answer.
-            if (newcatb.Length != 2 || newcata.Length != 2) {
+            if (answerParts.Length != 2 || attemptParts.Length != 2) {
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
             // Each attempted value must parse on its own, so it cannot reshape the formula it is put in.
-            foreach (string v in newcata)
+            foreach (string v in attemptParts)
                 if (new DalnoVex.Expr(v, fTable).parse() < 0)
                     return "Syntax Error in Question.  Please report this to your instructor.";
             // Each coordinate is wrapped in parentheses so a typed expression such as 1+2 or a
             // leading minus sign is evaluated as a whole before subtracting.
-            string expr2 = "((" + newcata[0] + ")-(" + newcatb[0] + "))*((" + newcata[0] + ")-(" + newcatb[0] + "))+((" + newcata[1] + ")-(" + newcatb[1] + "))*((" + newcata[1] + ")-(" + newcatb[1] + "))";
+            string expr2 = "((" + attemptParts[0] + ")-(" + answerParts[0] + "))*((" + attemptParts[0] + ")-(" + answerParts[0] + "))+((" + attemptParts[1] + ")-(" + answerParts[1] + "))*((" + attemptParts[1] + ")-(" + answerParts[1] + "))";
             System.Console.WriteLine(expr2);
-            DalnoVex.Expr e2 = new DalnoVex.Expr("((" + newcata[0] + ")-(" + newcatb[0] + "))*((" + newcata[0] + ")-(" + newcatb[0] + "))+((" + newcata[1] + ")-(" + newcatb[1] + "))*((" + newcata[1] + ")-(" + newcatb[1] + "))", fTable);
+            DalnoVex.Expr e2 = new DalnoVex.Expr(expr2, fTable);
             int p1 = e1.parse();
             int p2 = e2.parse();
             if (p1 < 0 || p2 < 0) {
@@ -61,8 +61,8 @@ public class GraphChecker : CyveMex.Checker {
     //*** Check #2 ***-->
     public override string Check2(string attempt, string answer, string errLevel) {
         try {
-            string[] newcata = attempt.Split( ','); // split student input (X1, Y1, X2, Y2)
-            string[] newcatb = answer.Split( ','); // split answer (A, B, C)
+            string[] attemptParts = attempt.Split( ','); // split student input (X1, Y1, X2, Y2)
+            string[] answerParts = answer.Split( ','); // split answer (A, B, C)
 
 
 
@@ -71,18 +71,18 @@ public class GraphChecker : CyveMex.Checker {
             System.Console.WriteLine("(" + errLevel + ")");
             // The answer must hold exactly the three line coefficients A, B, C and the attempt
             // exactly four numbers.
-            if (newcatb.Length != 3 || newcata.Length != 4) {
+            if (answerParts.Length != 3 || attemptParts.Length != 4) {
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
-            foreach (string v in newcata)
+            foreach (string v in attemptParts)
                 if (new DalnoVex.Expr(v, fTable).parse() < 0)
                     return "Syntax Error in Question.  Please report this to your instructor.";
             int p1 = e1.parse();
 
             // Steps by two so each pass takes one (x, y) pair from the four attempt values.
             for(int i = 0; i < 4; i = i + 2){
-              System.Console.WriteLine("Debug: ((" + newcata[i] + ")*(" + newcatb[0] + "))+((" + newcata[i + 1] + ")*(" + newcatb[1] + "))+(" + newcatb[2] + ")");
-              DalnoVex.Expr e2 = new DalnoVex.Expr("((" + newcata[i] + ")*(" + newcatb[0] + "))+((" + newcata[i + 1] + ")*(" + newcatb[1] + "))+(" + newcatb[2] + ")", fTable);  
+              System.Console.WriteLine("Debug: ((" + attemptParts[i] + ")*(" + answerParts[0] + "))+((" + attemptParts[i + 1] + ")*(" + answerParts[1] + "))+(" + answerParts[2] + ")");
+              DalnoVex.Expr e2 = new DalnoVex.Expr("((" + attemptParts[i] + ")*(" + answerParts[0] + "))+((" + attemptParts[i + 1] + ")*(" + answerParts[1] + "))+(" + answerParts[2] + ")", fTable);  
               int p2 = e2.parse();
               if (p1 < 0 || p2 < 0) {
                   return "Syntax Error 2 in Question.  Please report this to your instructor." + p1.ToString() + " " + p2.ToString() + " " + e2.eval().ToString() + " " + i;
