@@ -10,27 +10,27 @@ public class GraphChecker : Checker
     {
         try
         {
-            char[] at = { ',' };
-            string[] line1 = attempt.Split(at);
-            string[] line2 = answer.Split(at);
+            char[] separator = { ',' };
+            string[] attemptParts = attempt.Split(separator);
+            string[] answerParts = answer.Split(separator);
             FunTable ft = new FunTable();
 
             // A count mismatch is reported as a question error, not as a wrong answer, so
             // malformed input never scores "false".
-            if (line2.Length != 2 || line1.Length != 2)
+            if (answerParts.Length != 2 || attemptParts.Length != 2)
             {
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
 
             // Each attempted value must parse on its own, so it cannot reshape the formula it is put in.
-            foreach (string v in line1)
+            foreach (string v in attemptParts)
                 if (new Expr(v, ft).parse() < 0)
                     return "Syntax Error in Question.  Please report this to your instructor.";
 
             Expr e1 = new Expr(errLevel, ft);
             // Builds the squared distance between the attempted and expected points; e.g. attempt
             // "1,2" and answer "1,3" give (0)^2+(-1)^2 = 1.
-            Expr e2 = new Expr(("((" + line1[0] + ")-(" + line2[0] + "))*((" + line1[0] + ")-(" + line2[0] + "))+((" + line1[1] + ")-(" + line2[1] + "))*((" + line1[1] + ")-(" + line2[1] + "))"), ft);
+            Expr e2 = new Expr(("((" + attemptParts[0] + ")-(" + answerParts[0] + "))*((" + attemptParts[0] + ")-(" + answerParts[0] + "))+((" + attemptParts[1] + ")-(" + answerParts[1] + "))*((" + attemptParts[1] + ")-(" + answerParts[1] + "))"), ft);
 
             int e1P, e2P;
 
@@ -72,19 +72,19 @@ public class GraphChecker : Checker
     {
         try
         {
-            char[] at = { ',' };
-            string[] line1 = attempt.Split(at);
-            string[] line2 = answer.Split(at);
+            char[] separator = { ',' };
+            string[] attemptParts = attempt.Split(separator);
+            string[] answerParts = answer.Split(separator);
             FunTable ft = new FunTable();
 
             string error= "Syntax Error in Question.  Please report this to your instructor.";
 
-            if (line2.Length != 3 || line1.Length != 4)
+            if (answerParts.Length != 3 || attemptParts.Length != 4)
             {
                 return (error);
             }
 
-            foreach (string v in line1)
+            foreach (string v in attemptParts)
                 if (new Expr(v, ft).parse() < 0)
                     return (error);
 
@@ -113,7 +113,7 @@ public class GraphChecker : Checker
             {
                 // Substitutes point (x,y) into a*x + b*y + c, taking a, b and c from the answer; a
                 // point on the line gives 0, so only the absolute residual is tested.
-                e2 = new Expr("((" + line1[i] + ")*(" + line2[0] + "))+((" + line1[i + 1] + ")*(" + line2[1] + "))+(" + line2[2] + ")", ft);
+                e2 = new Expr("((" + attemptParts[i] + ")*(" + answerParts[0] + "))+((" + attemptParts[i + 1] + ")*(" + answerParts[1] + "))+(" + answerParts[2] + ")", ft);
 
                 e2P = e2.parse();
 
@@ -143,21 +143,21 @@ public class GraphChecker : Checker
     {
         try
         {
-            char[] at = { ',' };
-            string[] line1 = attempt.Split(at);
-            string[] line2 = answer.Split(at);
-            string[] line3 = new string[6];
+            char[] separator = { ',' };
+            string[] attemptParts = attempt.Split(separator);
+            string[] answerParts = answer.Split(separator);
+            string[] points = new string[6];
 
             FunTable ft = new FunTable();
 
             string error = "Syntax Error in Question.  Please report this to your instructor.";
 
-            if (line2.Length != 4 || line1.Length != 4)
+            if (answerParts.Length != 4 || attemptParts.Length != 4)
             {
                 return (error);
             }
 
-            foreach (string v in line1)
+            foreach (string v in attemptParts)
                 if (new Expr(v, ft).parse() < 0)
                     return (error);
 
@@ -175,18 +175,18 @@ public class GraphChecker : Checker
 
             d1 = e1.eval();
 
-            line3[0] = line1[0];
-            line3[1] = line1[1];
-            line3[2] = line1[2];
-            line3[3] = line1[3];
+            points[0] = attemptParts[0];
+            points[1] = attemptParts[1];
+            points[2] = attemptParts[2];
+            points[3] = attemptParts[3];
             // The third point reflects the first attempted x across the second attempted x: x =
             // 2*x1 - x2 with the second point's y. For example, x1=3 and x2=5 give x=1. This uses
             // double.Parse rather than the expression parser, so a non-numeric entry throws and
             // lands in the catch.
-            line3[4] = (2 * double.Parse(line1[0], CultureInfo.InvariantCulture)  - double.Parse(line1[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
-            line3[5] = line1[3];
+            points[4] = (2 * double.Parse(attemptParts[0], CultureInfo.InvariantCulture)  - double.Parse(attemptParts[2], CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
+            points[5] = attemptParts[3];
             // A second point on the axis is its own reflection, so it could not show the vertex.
-            if (double.Parse(line1[2], CultureInfo.InvariantCulture) == double.Parse(line1[0], CultureInfo.InvariantCulture))
+            if (double.Parse(attemptParts[2], CultureInfo.InvariantCulture) == double.Parse(attemptParts[0], CultureInfo.InvariantCulture))
                 return "false";
 
             Expr e2;
@@ -197,7 +197,7 @@ public class GraphChecker : Checker
                 // Substitutes (x,y) into a*x^2 + b*x + c + d*y, with a to d taken from the answer,
                 // and requires each of the three points to give an absolute residual within
                 // tolerance.
-                e2 = new Expr("((" + line3[i] + ")*(" + line3[i] + ")*(" + line2[0] + "))+((" + line3[i] + ")*(" + line2[1] + "))+(" + line2[2] + ")+((" + line2[3] +  ")*(" + line3[i + 1] + "))", ft);
+                e2 = new Expr("((" + points[i] + ")*(" + points[i] + ")*(" + answerParts[0] + "))+((" + points[i] + ")*(" + answerParts[1] + "))+(" + answerParts[2] + ")+((" + answerParts[3] +  ")*(" + points[i + 1] + "))", ft);
 
                 e2P = e2.parse();
 
@@ -228,20 +228,20 @@ public class GraphChecker : Checker
     {
         try
         {
-            char[] at = { ',' };
-            string[] line1 = attempt.Split(at);
-            string[] line2 = answer.Split(at);
+            char[] separator = { ',' };
+            string[] attemptParts = attempt.Split(separator);
+            string[] answerParts = answer.Split(separator);
 
             FunTable ft = new FunTable();
 
             string error = "Syntax Error in Question.  Please report this to your instructor.";
 
-            if (line2.Length != 6 || line1.Length != 8)
+            if (answerParts.Length != 6 || attemptParts.Length != 8)
             {
                 return (error);
             }
 
-            foreach (string v in line1)
+            foreach (string v in attemptParts)
                 if (new Expr(v, ft).parse() < 0)
                     return (error);
 
@@ -268,7 +268,7 @@ public class GraphChecker : Checker
                     // Attempt group j holds four numbers (two points) at offset 4*j, and answer
                     // group j holds three line coefficients at offset 3*j. All four points must
                     // lie on their own line.
-                    e2 = new Expr("((" + line1[(4 * j) + i] + ")*(" + line2[3 * j] + "))+((" + line1[(4 * j) + i + 1] + ")*(" + line2[(3 * j) + 1] + "))+(" + line2[(3 * j) + 2] + ")", ft);
+                    e2 = new Expr("((" + attemptParts[(4 * j) + i] + ")*(" + answerParts[3 * j] + "))+((" + attemptParts[(4 * j) + i + 1] + ")*(" + answerParts[(3 * j) + 1] + "))+(" + answerParts[(3 * j) + 2] + ")", ft);
 
                     e2P = e2.parse();
 
@@ -300,24 +300,24 @@ public class GraphChecker : Checker
     {
         try
         {
-            char[] at = { ',' };
-            string[] line1 = attempt.Split(at);
-            string[] line2 = answer.Split(at);
+            char[] separator = { ',' };
+            string[] attemptParts = attempt.Split(separator);
+            string[] answerParts = answer.Split(separator);
             FunTable ft = new FunTable();
 
-            if (line2.Length != 1 || line1.Length != 11)
+            if (answerParts.Length != 1 || attemptParts.Length != 11)
             {
                 return "Syntax Error in Question.  Please report this to your instructor.";
             }
 
-            foreach (string v in line1)
+            foreach (string v in attemptParts)
                 if (new Expr(v, ft).parse() < 0)
                     return "Syntax Error in Question.  Please report this to your instructor.";
 
             Expr e1 = new Expr(errLevel, ft);
             // Only the eleventh attempted value is graded; the other ten are required by the
             // length check and must parse, but are not graded.
-            Expr e2 = new Expr(("((" + line1[10] + ")-(" + line2[0] + "))*((" + line1[10] + ")-(" + line2[0] + "))"), ft);
+            Expr e2 = new Expr(("((" + attemptParts[10] + ")-(" + answerParts[0] + "))*((" + attemptParts[10] + ")-(" + answerParts[0] + "))"), ft);
 
             int e1P, e2P;
 
