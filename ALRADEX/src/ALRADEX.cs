@@ -295,7 +295,7 @@ namespace ALRADEX
             labelSelect.Text = "&Select a window to capture:";
 
             // buttonCancel
-            buttonCancel.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Right));
+            buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             buttonCancel.DialogResult = DialogResult.Cancel;
             buttonCancel.Location = new System.Drawing.Point(341, 182);
             buttonCancel.Name = "ButtonCancel";
@@ -305,7 +305,7 @@ namespace ALRADEX
             buttonCancel.UseVisualStyleBackColor = true;
 
             // ButtonCapture
-            ButtonCapture.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Right));
+            ButtonCapture.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             ButtonCapture.Location = new System.Drawing.Point(260, 182);
             ButtonCapture.Name = "ButtonCapture";
             ButtonCapture.Size = new System.Drawing.Size(75, 23);
@@ -315,7 +315,7 @@ namespace ALRADEX
             ButtonCapture.Click += new System.EventHandler(this.ButtonCapture_Click);
 
             // lButtonRefresh
-            lButtonRefresh.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left));
+            lButtonRefresh.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             lButtonRefresh.Location = new System.Drawing.Point(12, 182);
             lButtonRefresh.Name = "lButtonRefresh";
             lButtonRefresh.Size = new System.Drawing.Size(75, 23);
@@ -325,7 +325,7 @@ namespace ALRADEX
             lButtonRefresh.Click += new System.EventHandler(this.lButtonRefresh_Click);
 
             // ListBoxWindows
-            ListBoxWindows.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right));
+            ListBoxWindows.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             ListBoxWindows.FormattingEnabled = true;
             ListBoxWindows.Location = new System.Drawing.Point(12,29);
             ListBoxWindows.Name = "ListBoxWindows";
@@ -345,7 +345,7 @@ namespace ALRADEX
             this.Controls.Add(buttonCancel);
             this.Controls.Add(ListBoxWindows);
             this.Controls.Add(labelSelect);
-            this.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(270, 150);
@@ -509,7 +509,7 @@ namespace ALRADEX
             Label labelTemp = new Label();
             if (isTitle)
             {
-                labelTemp.Font = new Font("Tahoma", 8.0f, FontStyle.Italic | FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+                labelTemp.Font = new Font("Tahoma", 8.0f, FontStyle.Italic | FontStyle.Bold, GraphicsUnit.Point, 0);
             }
             labelTemp.Location = new System.Drawing.Point(15, y);
             labelTemp.Name = name;

@@ -360,7 +360,7 @@ namespace ALRADEX
             this.ClientSize = new System.Drawing.Size(464, 349);
             this.Controls.Add(StripBottom);
             this.DoubleBuffered = true;
-            this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.MinimumSize = new System.Drawing.Size(190, 150);
             this.Name = "FormCapture";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
